@@ -96,10 +96,8 @@ public class GameView : BaseView
         mycardoverlap = this.GetChildComponent<Image>("card1/multiple", mycardroot);
         mycard = this.GetChildComponent<Image>("card1/card", mycardroot);
         myextracard = this.GetChildComponent<Image>("card1/extracard", mycardroot);
-        // This lookup reads from enemycardroot, not mycardroot.
-        mycardfurymode = this.GetChildComponent<Image>("card1/furymode", enemycardroot);
-        // This lookup reads from under enemycardfurymode, not mycardfurymode.
-        mycardfurymodefx = this.GetChildComponent<Image>("fx", enemycardfurymode.gameObject, true);
+        mycardfurymode = this.GetChildComponent<Image>("card1/furymode", mycardroot);
+        mycardfurymodefx = this.GetChildComponent<Image>("fx", mycardfurymode.gameObject, true);
         mycardcount = this.GetChildComponent<Text>("card1/count", mycardroot);
         mycardbuff = this.GetChildComponent<Text>("buff", mycardroot, true);
         mycardbuffdotween = mycardbuff.GetComponent<DOTweenAnimation>();
