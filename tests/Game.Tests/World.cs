@@ -23,10 +23,22 @@ static class World
         UnityEngine.Random.InitState(7);
     }
 
-    /// <summary>The first scene, run until the loading view has opened the menu.</summary>
-    public static void Start(bool keepSave = false)
+    /// <summary>A guide already done, so that it does not open over the menu.</summary>
+    public static readonly (string, object) GuideDone = ("GuideIndex", 24);
+
+    /// <summary>A new save holding the given values, then the game started on it.</summary>
+    public static void Start(params (string key, object value)[] saved)
     {
-        Reset(keepSave);
+        Reset();
+        foreach (var (key, value) in saved)
+            ES3.Save(key, value);
+        Restart();
+    }
+
+    /// <summary>The first scene on the same save, run until the loading view has opened the menu.</summary>
+    public static void Restart()
+    {
+        Reset(keepSave: true);
         Player.LoadFirstScene();
         PlayerLoop.Run(10);
     }
@@ -42,6 +54,8 @@ static class World
     public static Transform Node(string path) => GameObject.Find("Canvas").transform.Find(path);
 
     public static string Text(string path) => Node(path).GetComponent<Text>().text;
+
+    public static string Sprite(string path) => Node(path).GetComponent<Image>().sprite?.name;
 
     public static bool Active(string path) => Node(path) != null && Node(path).gameObject.activeInHierarchy;
 }
