@@ -93,7 +93,7 @@ public static class Player
             if (slider) parts.Add("[slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture) + "]");
             var image = child.GetComponent<Image>();
             if (image && image.enabled && image.sprite) parts.Add("<" + image.sprite.name + ">");
-            if (image && image.enabled && image.material.name != "Default UI Material") parts.Add("{" + image.material.name + "}");
+            if (image && image.enabled && image.material != Image.defaultMaterial) parts.Add("{" + image.material.name + "}");
             if (parts.Count > 0) text.AppendLine("  " + path + child.name + " " + string.Join(" ", parts));
             Describe(child, path + child.name + "/", text);
         }
