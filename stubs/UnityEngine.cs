@@ -44,6 +44,12 @@ namespace UnityEngine
                 var words = parts[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0) continue;
                 var go = Node(words[0].TrimStart('-'));
+                // "path trigger: +node -node": the clip that the path's animator plays for the trigger.
+                if (words.Length > 1 && words[1].EndsWith(':'))
+                {
+                    go.GetComponent<Animator>().clips[words[1].TrimEnd(':')] = words.Skip(2).ToArray();
+                    continue;
+                }
                 go.active = !words[0].StartsWith("-");
                 foreach (var word in words.Skip(1))
                     go.Add(PlayerLoop.FindType(word));
@@ -131,7 +137,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string name => gameObject.name;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
     }
@@ -223,7 +229,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
     }
 
     public struct Vector3
@@ -238,7 +243,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
     }
 
     public struct Color
@@ -267,17 +271,15 @@ namespace UnityEngine
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
+    public class WaitForEndOfFrame { }
 
-    public class Coroutine : YieldInstruction
+    public class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -303,7 +305,15 @@ namespace UnityEngine
     {
         public float speed = 1;
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public void SetTrigger(string name) => parameters[name] = true;
+        internal readonly Dictionary<string, string[]> clips = new Dictionary<string, string[]>();
+
+        /// <summary>Plays the trigger's clip, if the layout gives one: it shows the "+" nodes and hides the "-" ones.</summary>
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            foreach (var node in clips.GetValueOrDefault(name, new string[0]))
+                transform.Find(node.Substring(1)).gameObject.SetActive(node[0] == '+');
+        }
         public void SetInteger(string name, int value) => parameters[name] = value;
     }
 
@@ -360,7 +370,7 @@ namespace UnityEngine
     {
         /// <summary>Where saves go: outside the repository; tests point it at a folder of their own.</summary>
         public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CardBattle");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "CardBattle");
     }
 
     /// <summary>The engine's frame loop: Update, coroutines, tweens, destroys and scene loads, one frame a call.</summary>

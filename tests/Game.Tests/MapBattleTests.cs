@@ -49,7 +49,8 @@ public class MapBattleTests
         var game = SingletonMonoBehaviour<GameManager>.Get();
         Assert.False(World.Active("MapView"));
         Assert.Equal(World.Data.MapDatas[5].Name, World.Text("PrepareView/root/name"));
-        Assert.Equal("战力 " + World.Data.GetEnemyPower(), World.Text("PrepareView/root/power"));
+        // Stage 6 fields cards 2, 3 and 4, common, two of each: (191 + 185 + 180) x 1.05.
+        Assert.Equal("战力 583", World.Text("PrepareView/root/power"));
         Assert.Equal(World.Data.MapDatas[5].CardId, game.EnemyCardId);
         Assert.Equal(World.Data.MapDatas[5].CardCount, game.EnemyCardCount);
         Assert.Equal(50 + 5 * 10, game.EnemyReward);
@@ -115,9 +116,17 @@ public class MapBattleTests
         Assert.Equal("0:3", World.Text("GameView/ending/mid/score/result"));
         Assert.Equal("千万别气馁！加油！\n抽卡可以增强战力！", World.Text("GameView/ending/mid/base/contentbg/text"));
         Assert.Equal(0, World.Data.VictoryCount);
+        string[] claims = { "mid/bouns", "mid/btns/gainbtn", "mid/btns/confirmbtn", "mid/base/cardbouns" };
+        Assert.All(claims, node => Assert.False(World.Active("GameView/ending/" + node)));
         World.Click("GameView/ending/mid/btns/closebtn");
         Assert.False(World.Active("GameView") || World.Active("MapView"));
         Assert.Equal("500", World.Text("MenuView/top/coin"));
+        // The next battle, a win in the same view, shows its reward and both claim buttons again.
+        for (int i = 0; i < 3; i++) World.Data.DinosaurCardCount[i] = 10;
+        FightCurrentStage();
+        Skip();
+        Assert.Equal("钻石\nx80", World.Text("GameView/ending/mid/bouns/value"));
+        Assert.Equal(new[] { true, true, true, false }, claims.Select(node => World.Active("GameView/ending/" + node)));
 
         World.Start(World.GuideDone, StrongCards);
         World.Data.ForceDefeat = true;
