@@ -155,13 +155,11 @@ namespace DG.Tweening
     /// <summary>A tween set up in the engine's editor; here it pops the object in from nothing.</summary>
     public class DOTweenAnimation : MonoBehaviour
     {
-        public float duration = 0.3f;
-
         public void DORestart()
         {
             transform.DOKill();
             transform.localScale = Vector3.one;
-            transform.DOScale(Vector3.zero, duration).From();
+            transform.DOScale(Vector3.zero, 0.3f).From();
         }
     }
 }

@@ -26,7 +26,7 @@ namespace UnityEngine.UI
 
     public class Image : Behaviour
     {
-        internal static readonly Material defaultMaterial = new Material { name = "Default UI Material" };
+        internal static readonly Material defaultMaterial = new Material();
         private Material assigned;
         public Sprite sprite;
         public Color color = Color.white;
