@@ -50,8 +50,9 @@ public class GuideTests
         ClickSteps(16, 17);
         Assert.False(World.Active("GuideView/mask"));
         World.Click("PrepareView/root/fightbtn");
-        while (!World.Active("GameView/ending"))
+        for (int frame = 0; frame < 60 * 30 && !World.Active("GameView/ending"); frame++)
             PlayerLoop.Frame(1 / 30f);
+        Assert.True(World.Active("GameView/ending"));
         // The ending's own notification does not claim the reward; panel 19 shows 1.767 s later.
         PlayerLoop.Run(1.7f);
         Assert.True(World.Active("GameView") && World.Active("GuideView/mask"));
