@@ -304,24 +304,23 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         internal readonly Dictionary<string, string[]> clips = new Dictionary<string, string[]>();
 
         /// <summary>Plays the trigger's clip, if the layout gives one: it shows the "+" nodes and hides the "-" ones.</summary>
         public void SetTrigger(string name)
         {
-            parameters[name] = true;
             foreach (var node in clips.GetValueOrDefault(name, new string[0]))
                 transform.Find(node.Substring(1)).gameObject.SetActive(node[0] == '+');
         }
-        public void SetInteger(string name, int value) => parameters[name] = value;
+
+        /// <summary>Only the layout's trigger clips play here; no clip reads a parameter.</summary>
+        public void SetInteger(string name, int value) { }
     }
 
-    /// <summary>Blank placeholder for art: named by its resource path.</summary>
+    /// <summary>Blank placeholder for art: named by its resource path. Nothing is drawn, so no shader reads its values.</summary>
     public class Material : Object
     {
-        internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public void SetFloat(string name, float value) => floats[name] = value;
+        public void SetFloat(string name, float value) { }
     }
 
     public class Sprite : Object { }
