@@ -107,15 +107,22 @@ namespace DG.Tweening
                 elapsed -= duration;
                 Apply(1);
                 loop++;
-                onStepComplete?.Invoke();
+                Run(onStepComplete);
                 if (loops >= 0 && loop >= loops)
                 {
                     active.Remove(this);
-                    onComplete?.Invoke();
+                    Run(onComplete);
                 }
                 if (!active.Contains(this)) return;
             }
             Apply(elapsed / duration);
+        }
+
+        /// <summary>Safe mode: an error in a callback is a warning, and the tween and the frame go on.</summary>
+        private static void Run(Action callback)
+        {
+            try { callback?.Invoke(); }
+            catch (Exception e) { Console.WriteLine("warning: tween callback: " + e.GetType() + ": " + e.Message); }
         }
 
         private void Apply(float t)
