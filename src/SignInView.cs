@@ -135,7 +135,9 @@ public class SignInView : BaseView
             // The day stays claimable while either the normal or the doubled reward is still
             // unclaimed.
             canSignIn = Singleton<DataManager>.Get().NormalSignInReward || Singleton<DataManager>.Get().DoubleSignInReward;
-            rewardIndex = Singleton<DataManager>.Get().SignInRewardTimes;
+            // The first claim of the day has already advanced the count, so while the other claim
+            // is open, today is the item before it.
+            rewardIndex = Singleton<DataManager>.Get().SignInRewardTimes - (canSignIn && Singleton<DataManager>.Get().SignInRewardTime == System.DateTime.Now.DayOfYear ? 1 : 0);
             for (int i = 0; i < itemmask.Length; i++)
             {
                 itemmask[i].SetActive(i < rewardIndex);
@@ -161,7 +163,7 @@ public class SignInView : BaseView
     private void Gain()
     {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Click);
-        if (canSignIn) OpenPopupPanel(1);
+        if (Singleton<DataManager>.Get().NormalSignInReward) OpenPopupPanel(1);
     }
 
     private void GainByAd()
@@ -169,7 +171,7 @@ public class SignInView : BaseView
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Click);
         // The popup opens only from the ad completion callback, so a skipped or failed ad grants
         // nothing.
-        if (canSignIn) SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(()=> { OpenPopupPanel(2); });
+        if (Singleton<DataManager>.Get().DoubleSignInReward) SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(()=> { OpenPopupPanel(2); });
     }
 
     private void GainByClickItem(int index)

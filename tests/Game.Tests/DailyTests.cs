@@ -61,6 +61,8 @@ public class DailyTests
         Assert.Equal("UI/UI_SignIn_Text_Gained", World.Sprite("SignInView/root/confirmbtn/title"));
         World.Click("OpenPackageView/root/closebtn");
         Assert.False(World.Active("OpenPackageView"));
+        World.Click("SignInView/root/confirmbtn");
+        Assert.False(World.Active("SignInView/popup"));
         World.Click("SignInView/root/gainbtn");
         Assert.True(World.Active("SignInView/popup/reward/double"));
         World.Click("SignInView/popup/confirmbtn");
@@ -106,6 +108,29 @@ public class DailyTests
         Assert.False(World.Active("SignInView/root/items/0/mask") || World.Active("SignInView/root/items/6/mask"));
         World.Click("SignInView/root/items/0");
         Assert.True(World.Active("SignInView/popup"));
+    }
+
+    [Fact]
+    public void SignInPaysTheAdClaimOnceAndAfterARestartTheNormalClaimStillPaysToday()
+    {
+        World.Start(World.GuideDone, ("SignInRewardTimes", 6));
+        World.Click("MenuView/btns/SignIn");
+        World.Click("SignInView/root/gainbtn");
+        World.Click("SignInView/popup/confirmbtn");
+        World.Click("OpenPackageView/root/closebtn");
+        World.Click("OpenPackageView/root/closebtn");
+        World.Click("SignInView/root/gainbtn");
+        Assert.False(World.Active("SignInView/popup"));
+        World.Restart();
+        World.Click("MenuView/btns/SignIn");
+        Assert.False(World.Active("SignInView/root/items/6/mask"));
+        World.Click("SignInView/root/confirmbtn");
+        Assert.Equal("UI/SignIn/传说卡包", World.Sprite("SignInView/popup/reward/normal/base"));
+        World.Click("SignInView/popup/confirmbtn");
+        World.Click("OpenPackageView/root/closebtn");
+        Assert.Equal(3 + 15, World.Data.DinosaurCardCount.Sum());
+        Assert.Equal(7, World.Data.SignInRewardTimes);
+        Assert.True(World.Active("SignInView/root/items/6/mask"));
     }
 
     [Fact]
