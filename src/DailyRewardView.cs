@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,11 +31,10 @@ public class DailyRewardView : BaseView
 
     protected override void OnInit()
     {
-        // Compares day-of-year only, so the count also resets when a new year starts, but not for
-        // the same day in the following year.
-        if (Singleton<DataManager>.Get().DailyRewardTime != DateTime.Now.DayOfYear)
+        // Resets the count on a new calendar day.
+        if (Singleton<DataManager>.Get().DailyRewardTime != MyTools.GetDayNumber())
         {
-            Singleton<DataManager>.Get().DailyRewardTime = DateTime.Now.DayOfYear;
+            Singleton<DataManager>.Get().DailyRewardTime = MyTools.GetDayNumber();
             ES3.Save("DailyRewardTime", Singleton<DataManager>.Get().DailyRewardTime);
             Singleton<DataManager>.Get().DailyRewardTimes = 0;
             ES3.Save("DailyRewardTimes", Singleton<DataManager>.Get().DailyRewardTimes);

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -52,10 +51,10 @@ public class LotteryView : BaseView
 
     protected override void OnInit()
     {
-        // Resets the daily counters on a new day of the year: 10 draws, and the first one is free.
-        if (Singleton<DataManager>.Get().LotteryTime != DateTime.Now.DayOfYear)
+        // Resets the daily counters on a new day: 10 draws, and the first one is free.
+        if (Singleton<DataManager>.Get().LotteryTime != MyTools.GetDayNumber())
         {
-            Singleton<DataManager>.Get().LotteryTime = DateTime.Now.DayOfYear;
+            Singleton<DataManager>.Get().LotteryTime = MyTools.GetDayNumber();
             ES3.Save("LotteryTime", Singleton<DataManager>.Get().LotteryTime);
             Singleton<DataManager>.Get().LotteryTimes = 10;
             ES3.Save("LotteryTimes", Singleton<DataManager>.Get().LotteryTimes);

@@ -29,4 +29,12 @@ public static class MyTools
     {
         return (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
     }
+
+    /// <summary>
+    /// 今天是第几天 (从公元 1 年 1 月 1 日算起), 不同年份的同一天也不相同
+    /// </summary>
+    public static int GetDayNumber()
+    {
+        return (DateTime.Today - DateTime.MinValue).Days;
+    }
 }

@@ -114,9 +114,7 @@ public class SignInView : BaseView
 
     private void InitUI()
     {
-        // Uses DayOfYear, not a full date. A gap of exactly one year lands on the same value and
-        // does not count as a new day.
-        if (Singleton<DataManager>.Get().SignInRewardTime != System.DateTime.Now.DayOfYear)
+        if (Singleton<DataManager>.Get().SignInRewardTime != MyTools.GetDayNumber())
         {
             // A finished cycle of seven claims wraps back to day 0 only on a new day, so the
             // seventh day's mask stays shown until midnight.
@@ -137,7 +135,7 @@ public class SignInView : BaseView
             canSignIn = Singleton<DataManager>.Get().NormalSignInReward || Singleton<DataManager>.Get().DoubleSignInReward;
             // The first claim of the day has already advanced the count, so while the other claim
             // is open, today is the item before it.
-            rewardIndex = Singleton<DataManager>.Get().SignInRewardTimes - (canSignIn && Singleton<DataManager>.Get().SignInRewardTime == System.DateTime.Now.DayOfYear ? 1 : 0);
+            rewardIndex = Singleton<DataManager>.Get().SignInRewardTimes - (canSignIn && Singleton<DataManager>.Get().SignInRewardTime == MyTools.GetDayNumber() ? 1 : 0);
             for (int i = 0; i < itemmask.Length; i++)
             {
                 itemmask[i].SetActive(i < rewardIndex);
@@ -254,12 +252,12 @@ public class SignInView : BaseView
 
         // The day only advances on the first claim of the day. The second claim (normal or
         // doubled) must not increment it again.
-        if (Singleton<DataManager>.Get().SignInRewardTime != System.DateTime.Now.DayOfYear)
+        if (Singleton<DataManager>.Get().SignInRewardTime != MyTools.GetDayNumber())
         {
             Singleton<DataManager>.Get().SignInRewardTimes++;
             ES3.Save<int>("SignInRewardTimes", Singleton<DataManager>.Get().SignInRewardTimes);
 
-            Singleton<DataManager>.Get().SignInRewardTime = System.DateTime.Now.DayOfYear;
+            Singleton<DataManager>.Get().SignInRewardTime = MyTools.GetDayNumber();
             ES3.Save<int>("SignInRewardTime", Singleton<DataManager>.Get().SignInRewardTime);
         }
 

@@ -115,11 +115,10 @@ public class StoreView : BaseView
 
     private void InitUI()
     {
-        // On a new day (by DayOfYear), this resets the reroll budget to 10 and forces a new card
-        // roll.
-        if (Singleton<DataManager>.Get().StoreRefreshTime != System.DateTime.Now.DayOfYear)
+        // On a new day, this resets the reroll budget to 10 and forces a new card roll.
+        if (Singleton<DataManager>.Get().StoreRefreshTime != MyTools.GetDayNumber())
         {
-            Singleton<DataManager>.Get().StoreRefreshTime = System.DateTime.Now.DayOfYear;
+            Singleton<DataManager>.Get().StoreRefreshTime = MyTools.GetDayNumber();
             ES3.Save<int>("StoreRefreshTime", Singleton<DataManager>.Get().StoreRefreshTime);
             Singleton<DataManager>.Get().StoreRefreshTimes = 10;
             ES3.Save<int>("StoreRefreshTimes", Singleton<DataManager>.Get().StoreRefreshTimes);
