@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class LotteryView : BaseView
 {
     private Button closebtn;
-    private Button closebtn2;
+    private Button cancelbtn;
     private Button drawbtn;
     private Text times;
     private GameObject adicon;
@@ -26,8 +26,8 @@ public class LotteryView : BaseView
             if (isDrawing) { return; }
             Destroy(true, true);
         });
-        closebtn2 = GetChildComponent<Button>("root/cancel", false);
-        closebtn2.onClick.AddListener(() =>
+        cancelbtn = GetChildComponent<Button>("root/cancel", false);
+        cancelbtn.onClick.AddListener(() =>
         {
             if (isDrawing) { return; }
             Destroy(true, true);

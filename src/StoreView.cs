@@ -134,13 +134,13 @@ public class StoreView : BaseView
                 Singleton<DataManager>.Get().StoreRefresh = false;
                 // Random.Range with ints excludes the upper bound. This gives slot 0 to 3 and card
                 // id 74 to 79.
-                var sureSSR = Random.Range(0, 4);
-                var sureSSR2 = Random.Range(74, 80);
+                var sureSSRSlot = Random.Range(0, 4);
+                var sureSSRCardId = Random.Range(74, 80);
                 for (int i = 0; i < cardId.Length; i++)
                 {
-                    if(i == sureSSR)
+                    if(i == sureSSRSlot)
                     {
-                        cardId[i] = sureSSR2;
+                        cardId[i] = sureSSRCardId;
                         // The guaranteed slot is priced from recycle-price index 7, the top
                         // quality tier, at 1.5 times. For example, a recycle price of 200 gives
                         // 300.
@@ -233,13 +233,13 @@ public class StoreView : BaseView
         if (Singleton<DataManager>.Get().StoreRefreshTimes > 0)
             SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(()=> 
             {
-                var sureSSR = Random.Range(0, 4);
-                var sureSSR2 = Random.Range(74, 80);
+                var sureSSRSlot = Random.Range(0, 4);
+                var sureSSRCardId = Random.Range(74, 80);
                 for (int i = 0; i < cardId.Length; i++)
                 {
-                    if (i == sureSSR)
+                    if (i == sureSSRSlot)
                     {
-                        cardId[i] = sureSSR2;
+                        cardId[i] = sureSSRCardId;
                         cardPrice[i] = (int)(Singleton<DataManager>.Get().DinosaurRecyclePrice[7] * 1.5f);
                     }
                     else
