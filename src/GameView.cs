@@ -114,8 +114,6 @@ public class GameView : BaseView
         gainbtn = this.GetChildComponent<Button>("mid/btns/gainbtn", ending);
         reward = this.GetChildComponent<Text>("mid/bouns/value", ending);
         cardreward = this.GetChildComponent<Image>("mid/base/cardbouns/icon", ending);
-        // Same path as the earlier gainbtn lookup, so both calls fetch the same button.
-        gainbtn = this.GetChildComponent<Button>("mid/btns/gainbtn", ending);
         gainbtn.onClick.AddListener(() => { GainRewardByAd(); });
         times = this.GetChildComponent<Image>("title", gainbtn.gameObject, true);
         confirmbtn = this.GetChildComponent<Button>("mid/btns/confirmbtn", ending);
@@ -126,7 +124,6 @@ public class GameView : BaseView
         {
             Destroy();
             Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Menu);
-            return;
         });
 
         // The popup starts hidden, so the true flag is used to find inactive children.
@@ -376,7 +373,7 @@ public class GameView : BaseView
             SingletonMonoBehaviour<AdManager>.Get().PlayFullScreenVideo();
         ending.SetActive(true);
         // For example, 2 wins shows "2:1".
-        score.text = string.Format($"{victoryCount}:{3 - victoryCount}");
+        score.text = $"{victoryCount}:{3 - victoryCount}";
         // A forced defeat lasts for one battle only and is cleared whatever the result.
         Singleton<DataManager>.Get().ForceDefeat = false;
         // Two of the three rounds decide the battle.
